@@ -136,6 +136,18 @@ public class DataController : Controller
     {
         if (Application.platform == RuntimePlatform.IPhonePlayer) 
         {
+            LoginWithIOSDeviceIDRequest request = new LoginWithIOSDeviceIDRequest();
+            request.CreateAccount = !playerData.deviceIdRegistered;
+
+            request.DeviceId = SystemInfo.deviceUniqueIdentifier;
+            request.DeviceModel = SystemInfo.deviceModel;
+
+            request.OS = SystemInfo.operatingSystem;
+            request.TitleId = TITLE_ID;
+            request.InfoRequestParameters = new GetPlayerCombinedInfoRequestParams();
+            request.InfoRequestParameters.GetUserData = true;
+
+            PlayFabClientAPI.LoginWithIOSDeviceID(request, OnLoggedInSuccessful, OnLoggedInFailed, null);
         }
         else if (Application.platform == RuntimePlatform.Android)
         {

@@ -1,0 +1,4 @@
+public class GameController : Controller
+{
+    public Room currentRoom;
+}

@@ -1,0 +1,4 @@
+public class IAPController : CnCController
+{
+    public bool m_grantItemsVisual = true;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class View : MonoBehaviour
+{
+    public virtual void open() { }
+
+    public virtual void close()
+    {
+        Utils.setActive(this, false);
+    }
+}

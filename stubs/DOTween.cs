@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 namespace DG.Tweening
 {
-    public enum Ease { Unset, Linear, OutQuad, InBack, OutBack }
+    public enum Ease { OutQuad, InBack, OutBack }
 
     public class Tween
     {
@@ -54,7 +54,6 @@ namespace DG.Tweening
             const float s = 1.70158f;
             switch (m_ease)
             {
-                case Ease.Linear: return t;
                 case Ease.InBack: return t * t * ((s + 1) * t - s);
                 case Ease.OutBack: t -= 1; return t * t * ((s + 1) * t + s) + 1;
                 default: return t * (2 - t);

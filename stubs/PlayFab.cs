@@ -8,7 +8,7 @@ using PlayFab.ClientModels;
 
 namespace PlayFab
 {
-    public enum PlayFabErrorCode { InvalidParams, AccountNotFound, InvalidUsernameOrPassword, InvalidEmailAddress, InvalidPassword, InvalidUsername, EmailAddressNotAvailable, UsernameNotAvailable, NotAuthenticated }
+    public enum PlayFabErrorCode { InvalidParams, AccountNotFound, InvalidUsernameOrPassword, InvalidEmailAddress, InvalidPassword, EmailAddressNotAvailable, UsernameNotAvailable, NotAuthenticated }
 
     public class PlayFabError
     {
@@ -85,8 +85,6 @@ namespace PlayFab
                 failure = error(PlayFabErrorCode.InvalidEmailAddress, "Email address is not valid");
             else if (p_request.Password.Length < 6)
                 failure = error(PlayFabErrorCode.InvalidPassword, "Password must be at least 6 characters");
-            else if (p_request.Username.Length < 3 || p_request.Username.Length > 20)
-                failure = error(PlayFabErrorCode.InvalidUsername, "User name must be 3 to 20 characters");
             else if (accounts.Any(a => a.Email == p_request.Email))
                 failure = error(PlayFabErrorCode.EmailAddressNotAvailable, "Email address not available");
             else if (accounts.Any(a => a.Username == p_request.Username))
@@ -100,14 +98,14 @@ namespace PlayFab
 
         public static void UpdateUserData(UpdateUserDataRequest p_request, Action<UpdateUserDataResult> p_success, Action<PlayFabError> p_error, object p_custom = null)
         {
-            if (s_loggedIn == null) { p_error(error(PlayFabErrorCode.NotAuthenticated, "Must be logged in to call this method")); return; }
+            if (notLoggedIn(p_error)) return;
             foreach (var pair in p_request.Data) s_loggedIn.Data[pair.Key] = pair.Value;
             p_success(new UpdateUserDataResult());
         }
 
         public static void GetUserData(GetUserDataRequest p_request, Action<GetUserDataResult> p_success, Action<PlayFabError> p_error, object p_custom = null)
         {
-            if (s_loggedIn == null) { p_error(error(PlayFabErrorCode.NotAuthenticated, "Must be logged in to call this method")); return; }
+            if (notLoggedIn(p_error)) return;
             p_success(new GetUserDataResult { Data = records(s_loggedIn.Data.Keys.Where(k => p_request.Keys == null || p_request.Keys.Contains(k))) });
         }
 
@@ -120,6 +118,12 @@ namespace PlayFab
         static Dictionary<string, UserDataRecord> records(IEnumerable<string> p_keys)
         {
             return p_keys.ToDictionary(k => k, k => new UserDataRecord { Value = s_loggedIn.Data[k] });
+        }
+
+        static bool notLoggedIn(Action<PlayFabError> p_error)
+        {
+            if (s_loggedIn == null) p_error(error(PlayFabErrorCode.NotAuthenticated, "Must be logged in to call this method"));
+            return s_loggedIn == null;
         }
 
         static string newId() => Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant();

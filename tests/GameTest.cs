@@ -16,7 +16,7 @@ public abstract class GameTest
 
     protected GameTest()
     {
-        PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+        newDevice();
         PlayFabClientAPI.accounts.Clear();
         GDEDataManager.resourcesPath = s_resources;
         Application.platform = RuntimePlatform.LinuxEditor;
@@ -24,6 +24,12 @@ public abstract class GameTest
         GameTime.timeScale = 1;
         QuickPool.PoolsManager.Instance = null;
         Debug.lines.Clear();
+    }
+
+    // a device with no local save yet
+    protected static void newDevice()
+    {
+        PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
     }
 
     protected DataController data => get<DataController>();
@@ -40,6 +46,21 @@ public abstract class GameTest
     {
         for (float time = 0; time < p_seconds; time += 1f / 60)
             Engine.frame(1f / 60);
+    }
+
+    protected static void create(SolvavanAccountScreen p_screen, string p_userName, string p_email, string p_password)
+    {
+        p_screen.m_createAccount.m_userNameField.m_inputField.text = p_userName;
+        p_screen.m_createAccount.m_emailField.m_inputField.text = p_email;
+        p_screen.m_createAccount.m_passwordField.m_inputField.text = p_password;
+        p_screen.m_createAccount.m_createAccountButton.onClick.Invoke();
+    }
+
+    protected static void login(SolvavanAccountScreen p_screen, string p_email, string p_password)
+    {
+        p_screen.m_login.m_emailField.m_inputField.text = p_email;
+        p_screen.m_login.m_passwordField.m_inputField.text = p_password;
+        p_screen.m_login.m_loginButton.onClick.Invoke();
     }
 
     // the local save as a restart reads it from the file

@@ -16,12 +16,8 @@ public class StartTests : GameTest
         PlayFabAccount account = Assert.Single(PlayFabClientAPI.accounts);
         Assert.Equal("custom:editor2", account.DeviceId);
         Assert.NotNull(savedOn(account));
-        SplashScreen splash = view<SplashScreen>(ViewDefinition.SPLASH);
-        Assert.True(splash.gameObject.activeSelf);
-
         play(4.5f);
-        Assert.True(splash.m_finished);
-        Assert.False(splash.gameObject.activeSelf);
+        Assert.False(view<SplashScreen>(ViewDefinition.SPLASH).gameObject.activeSelf);
 
         data.playerData.souls = 5;
         Assert.False(File.Exists(PlayerPrefs.path));

@@ -83,7 +83,7 @@ namespace UnityEngine
         {
             s_behaviours.Clear(); s_new.Clear(); s_routines.Clear();
             Time.time = 0;
-            PlayerPrefs.path = PlayerPrefs.path;
+            PlayerPrefs.path = PlayerPrefs.path; // a restart reads the saved prefs again
             DG.Tweening.DOTween.KillAll();
         }
 

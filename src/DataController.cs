@@ -239,7 +239,9 @@ public class DataController : Controller
         Log("Saving User Data");
 
         var request = new UpdateUserDataRequest();
-        string loginData = JsonUtility.ToJson(playerData);
+        PlayerData cloudData = JsonUtility.FromJson<PlayerData>(JsonUtility.ToJson(playerData));
+        cloudData.password = null; // the password stays on this device only
+        string loginData = JsonUtility.ToJson(cloudData);
         request.Data = new Dictionary<string, string>() { { player_data_file, loginData } };
         request.Permission = UserDataPermission.Private;
 
@@ -265,6 +267,7 @@ public class DataController : Controller
     {
         Log("Load complete!");
         m_dataLoaded = true;
+        string password = playerData.password;
 
         if (p_result.Data.ContainsKey(player_data_file))
         {
@@ -277,6 +280,7 @@ public class DataController : Controller
         }
 
         playerData.initialize();
+        playerData.password = password;
 
 		playerData.deviceIdRegistered = true;
 		LoadComplete();
@@ -295,6 +299,6 @@ public class DataController : Controller
     private void Log(string p_log, bool p_error = false)
     {
         m_log = p_log;
-        Debug.LogFormat(m_log);
+        if (p_error) Debug.LogError(m_log); else Debug.Log(m_log);
     }
 }

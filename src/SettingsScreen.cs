@@ -176,6 +176,9 @@ public class SettingsScreen : CnCView
         m_lorriTecButton.onClick.RemoveListener( OnLorriTecTwitterButton );
         m_solvavanBoyStudiosButton.onClick.RemoveListener( OnSolvavanBoyStudiosButton );
         m_solvavanBoyAccountButton.onClick.RemoveListener( SolvavanBoyAccountButton );
+        m_facebookButton.onClick.RemoveListener( OnFacebookButton );
+        GameServices.UserLoginSucceeded -= OnUserLoginSuccessAndroid;
+        GameServices.UserLoginFailed -= OnUserLoginFailedAndroid;
     }
 
     void OnMusicToggle( bool p_on ) {
@@ -201,6 +204,7 @@ public class SettingsScreen : CnCView
     {
         var accountScreen = m_viewController.open<SolvavanAccountScreen>(ViewDefinition.SOLVAVAN_BOY_ACCOUNT_SCREEN);
         accountScreen.showCreateAccountDialogue(false);
+        accountScreen.Exit -= this.RefreshSolvavanButtonWithDelay;
         accountScreen.Exit += this.RefreshSolvavanButtonWithDelay;
     }
 

@@ -144,6 +144,8 @@ public class SolvavanAccountScreen : CnCView
 
     private void OnPlayFabError(PlayFabError p_error)
     {
+       m_dataController.LoadComplete -= OnLoginSuccessful;
+       m_dataController.Error -= OnPlayFabError;
        Error(p_error); 
        m_createAccount.OnError(p_error);
        m_login.OnError(p_error);

@@ -226,7 +226,7 @@ namespace UnityEngine
     {
         public static List<string> lines = new List<string>();
         public static void Log(string p_message) { lines.Add(p_message); Console.WriteLine(p_message); }
-        public static void LogFormat(string p_format, params object[] p_args) { Log(p_args.Length == 0 ? p_format : string.Format(p_format, p_args)); }
+        public static void LogError(string p_message) { Log(p_message); }
     }
 
     public class HideInInspector : Attribute { }

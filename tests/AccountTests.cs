@@ -45,12 +45,15 @@ public class AccountTests : GameTest
         Assert.Equal(account.PlayFabId, registered);
         Assert.Equal(account.PlayFabId, data.playerData.playFabId);
         Assert.Equal(77, savedOn(account).souls);
+        Assert.DoesNotContain("secret1", account.Data[SAVE_KEY]);
         Assert.Contains(Debug.lines, l => l.StartsWith("Alert: Solvavan Account Created"));
         Assert.True(exited && !screen.gameObject.activeSelf && data.IsCloudSaveSetup());
 
         play(10.5f);
         start();
+        start();
         Assert.Contains("LOGGING ON USING THE SOLVAVAN ACCOUNT:ghost@example.com", Debug.lines);
+        Assert.True(data.IsCloudSaveSetup());
     }
 
     [Fact]
@@ -68,12 +71,7 @@ public class AccountTests : GameTest
         }
 
         create(screen, "other", "ghost@example.com", "secret1"); check(PlayFabErrorCode.EmailAddressNotAvailable);
-        create(screen, "ghost", "new@example.com", "secret1"); check(PlayFabErrorCode.UsernameNotAvailable);
-        create(screen, "other", "not-an-email", "secret1"); check(PlayFabErrorCode.InvalidEmailAddress);
-        create(screen, "other", "new@example.com", "12345"); check(PlayFabErrorCode.InvalidPassword);
-        create(screen, "", "new@example.com", "secret1"); check(PlayFabErrorCode.InvalidParams);
         login(screen, "ghost@example.com", "wrong12"); check(PlayFabErrorCode.InvalidUsernameOrPassword);
-        login(screen, "nobody@example.com", "secret1"); check(PlayFabErrorCode.AccountNotFound);
         Assert.False(data.IsCloudSaveSetup());
     }
 

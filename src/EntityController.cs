@@ -61,7 +61,7 @@ public class EntityController : CnCController
 		if (!m_initialized)
 			return;
 
-        CnCState m_state = (CnCState)m_stateController.getState();
+        CnCState m_state = m_stateController.getState();
 		for (int i = entities.Count - 1; i > -1; i--)
         {
             if(entities[i] == null)

@@ -185,7 +185,7 @@ public class SettingsScreen : CnCView
 
         DataController controller = m_controller.getController<DataController>();
         var playerData = controller.playerData;
-        playerData.settings.musicEnabled = (bool)p_on;
+        playerData.settings.musicEnabled = p_on;
 
         AudioController.EnableMusic(playerData.settings.musicEnabled);
     }
@@ -197,7 +197,7 @@ public class SettingsScreen : CnCView
 
         DataController controller = m_controller.getController<DataController>();
         var playerData = controller.playerData;
-        playerData.settings.soundEnabled = (bool)p_on;
+        playerData.settings.soundEnabled = p_on;
     }
 
     void SolvavanBoyAccountButton ()

@@ -31,7 +31,7 @@ public class DataController : Controller
     //events
 	public event Action LoginSuccessful = () => { };
 	public event Action LoadComplete = () => { };
-	public event Action<PlayFabError> Error = (PlayFabError a) => { };
+	public event Action<PlayFabError> Error = (PlayFabError p_error) => { };
 
 	public override void onApplicationAwake() 
 	{

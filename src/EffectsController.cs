@@ -261,16 +261,16 @@ public class EffectsController : CnCController
         blendCanvasUnderlay.alpha = 0;
     }
 
-    public void HitStopWithScreenShake(float m_stopDuration, float m_shakeForce)
+    public void HitStopWithScreenShake(float p_stopDuration, float p_shakeForce)
     {
-        StartCoroutine(DoHitStopWithScreenShake(m_stopDuration, m_shakeForce));
+        StartCoroutine(DoHitStopWithScreenShake(p_stopDuration, p_shakeForce));
     }
 
-    IEnumerator DoHitStopWithScreenShake(float m_stopDuration, float m_shakeForce)
+    IEnumerator DoHitStopWithScreenShake(float p_stopDuration, float p_shakeForce)
     {
         GameTime.timeScale = 0;
-        yield return new WaitForSeconds(m_stopDuration);
+        yield return new WaitForSeconds(p_stopDuration);
         GameTime.timeScale = 1;
-        ScreenShake(m_shakeForce);
+        ScreenShake(p_shakeForce);
     }
 }

@@ -32,11 +32,11 @@ public class EntityController : CnCController
 		List<GDEPickupData> pickupsData = GDEDataManager.GetAllItems<GDEPickupData>();
 		for(int i = 0; i < pickupsData.Count; i++)
 		{
-			PickupSelector temp = new PickupSelector();
-			temp.data = pickupsData[i];
-			temp.gameController = m_gameController;
+			PickupSelector pickup = new PickupSelector();
+			pickup.data = pickupsData[i];
+			pickup.gameController = m_gameController;
 
-			m_pickups.Add(temp);
+			m_pickups.Add(pickup);
 		}
 	}
 
@@ -61,7 +61,7 @@ public class EntityController : CnCController
 		if (!m_initialized)
 			return;
 
-        CnCState m_state = m_stateController.getState();
+        CnCState state = m_stateController.getState();
 		for (int i = entities.Count - 1; i > -1; i--)
         {
             if(entities[i] == null)
@@ -79,22 +79,22 @@ public class EntityController : CnCController
                 }
                 else
                 {
-                    Pool p_pool = PoolsManager.Instance[entities[i].name];
-                    if (p_pool == null && entities.Count >= i && entities[i] != null)
+                    Pool pool = PoolsManager.Instance[entities[i].name];
+                    if (pool == null && entities.Count >= i && entities[i] != null)
                     {
                         Destroy(entities[i].gameObject);
                         entities.RemoveAt(i);
                     }
                     else
                     {
-                        p_pool.Despawn(entities[i].gameObject);
+                        pool.Despawn(entities[i].gameObject);
                         entities.RemoveAt(i);
                     }
                 }
             }
             else
             {
-                if (m_state.updateEntities)
+                if (state.updateEntities)
                     entities[i].update(GameTime.delta);
             }           
         }

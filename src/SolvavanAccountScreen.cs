@@ -8,8 +8,8 @@ public class SolvavanAccountScreen : CnCView
     public SolvavanAccountLoginView m_login;
     public SolvavanCreateAccountView m_createAccount;
     public SolvavanAccountForgotPassword m_forgotPassword;
-    public event Action<RegisterPlayFabUserResult> RegisterPlayFabUser = ( RegisterPlayFabUserResult ) => { };
-    public event Action<PlayFabError> Error = ( PlayFabError ) => { };
+    public event Action<RegisterPlayFabUserResult> RegisterPlayFabUser = ( p_result ) => { };
+    public event Action<PlayFabError> Error = ( p_error ) => { };
     public event Action Exit = () => { };
 
     public override void initialize(ApplicationController p_controller)

@@ -38,7 +38,7 @@ public class EconomyController : CnCController
         m_dataController.save(true);
     }
 
-    public void giveEcoplasmCurrency(int p_amount, string p_reason)
+    public void giveEctoplasmCurrency(int p_amount, string p_reason)
     {
         PlayerData playerData = m_dataController.playerData;
 

@@ -150,7 +150,7 @@ public class SettingsScreen : CnCView
     {
         m_musicToggle.addOnClickAction( OnMusicToggle );
         m_soundToggle.addOnClickAction( OnSoundToggle );
-        m_achievementsButton.onClick.AddListener( OnAchivementsButton );
+        m_achievementsButton.onClick.AddListener( OnAchievementsButton );
         m_restorePurchasesButton.onClick.AddListener(OnRestorePurchasesButton);
         m_moreGamesButton.onClick.AddListener( OnMoreGamesButton );
         m_backButton.onClick.AddListener( OnBackButton );
@@ -166,7 +166,7 @@ public class SettingsScreen : CnCView
     {
         m_musicToggle.removeOnClickAction( OnMusicToggle );
         m_soundToggle.removeOnClickAction( OnSoundToggle );
-        m_achievementsButton.onClick.RemoveListener( OnAchivementsButton );
+        m_achievementsButton.onClick.RemoveListener( OnAchievementsButton );
         m_restorePurchasesButton.onClick.RemoveListener(OnRestorePurchasesButton);
         m_moreGamesButton.onClick.RemoveListener( OnMoreGamesButton );
         m_backButton.onClick.RemoveListener( OnBackButton );
@@ -208,7 +208,7 @@ public class SettingsScreen : CnCView
         accountScreen.Exit += this.RefreshSolvavanButtonWithDelay;
     }
 
-    void OnAchivementsButton()
+    void OnAchievementsButton()
     {
         GameServices.ShowAchievementsUI();
     }

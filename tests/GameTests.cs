@@ -11,7 +11,7 @@ public class GameTests : GameTest
         start();
         var economy = get<EconomyController>();
         economy.giveSoulCurrency(10, "test");
-        economy.giveEcoplasmCurrency(4, "test");
+        economy.giveEctoplasmCurrency(4, "test");
         economy.realMoneyPurchaseSouls(5);
         economy.purchaseUsingSouls(3, "hat", "red");
         economy.purchaseUsingEctoplasm(1, "hat", "red");
